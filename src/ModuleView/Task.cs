@@ -62,8 +62,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
 				this.Priority = Convert.ToUInt32(this.osTask.OsTaskPriority);
 			}
 
-			// A stack size of 0 is reported too and leaves StackSize at 0.
-			if (0 < this.osTask.OsTaskStackSize)
+			if (0 <= this.osTask.OsTaskStackSize)
 			{
 				this.StackSize = Convert.ToUInt32(this.osTask.OsTaskStackSize);
 			}

@@ -3,11 +3,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
     using System.Linq;
     using torneTec.Common.CCodeDom;
     using torneTec.Common.CCodeDom.CCodeMembers;
-    using torneTec.Common.CCodeDom.Comparers;
     using torneTec.Selvoro.Common.Libraries.BuilderCore;
-    using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.CCodeDomExtension;
-    using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.CodeSorting;
-    using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.Output;
     using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.Utilities.CCodeDom;
     using torneTec.Selvoro.Common.Libraries.SelvoroCore;
     using torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Exceptions;

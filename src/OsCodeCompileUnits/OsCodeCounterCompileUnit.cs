@@ -2,7 +2,6 @@ using System.Linq;
 using torneTec.Common.CCodeDom;
 using torneTec.Common.CCodeDom.CCodeMembers;
 using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.Utilities.CCodeDom;
-using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.Utilities.CCodeDom.Extensions;
 
 namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
 {

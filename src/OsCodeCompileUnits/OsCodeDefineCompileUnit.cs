@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using torneTec.Common.CCodeDom.CCodeMembers;
 using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.Utilities.CCodeDom;
-using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.Utilities.CCodeDom.Extensions;
 using torneTec.Selvoro.Common.Libraries.SelvoroCore;
 using torneTec.Selvoro.Common.Libraries.SelvoroTypes;
 using torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Exceptions;

@@ -1,8 +1,6 @@
 using System.Linq;
 using torneTec.Common.CCodeDom;
 using torneTec.Common.CCodeDom.CCodeMembers;
-using torneTec.Selvoro.Common.Libraries.BuilderCore.Interfaces;
-using torneTec.Selvoro.Common.Libraries.BuilderCore.Interfaces.TargetAccessModel;
 using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.Utilities.CCodeDom;
 
 namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits

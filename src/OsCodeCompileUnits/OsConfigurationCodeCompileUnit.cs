@@ -4,11 +4,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
   using System.Linq;
   using torneTec.Common.CCodeDom;
   using torneTec.Common.CCodeDom.CCodeMembers;
-  using torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits.VCData;
   using torneTec.Selvoro.Common.Libraries.BuilderTypes.CodeGeneration;
   using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.CodeGeneration;
   using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.Utilities.CCodeDom;
-  using torneTec.Selvoro.Common.Libraries.SelvoroTypes.CommonBlocks;
 
   /// <summary>
   /// Code compile unit for common configuration data.

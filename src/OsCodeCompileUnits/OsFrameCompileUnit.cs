@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using torneTec.Common.CCodeDom;
 using torneTec.Common.CCodeDom.CCodeMembers;
-using torneTec.Selvoro.Common.Libraries.BuilderCore.Base;
 using torneTec.Selvoro.Common.Libraries.BuilderTypes.CodeGeneration;
 using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.CodeGeneration;
 using torneTec.Selvoro.Common.Libraries.CodeGenerationBase.Utilities.CCodeDom;
