@@ -203,7 +203,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator
       }
 
       //  Second: All tasks NOT available in measurement get raster ids following the highest task raster id
-      uint firstRasterId = Convert.ToUInt32(this.ModuleView.Tasks.Max(item => item.RasterId)) + 2;
+      uint firstRasterId = Convert.ToUInt32(this.ModuleView.Tasks.Max(item => item.RasterId) + 2);
 
       foreach (var item in this.ModuleView.Tasks.Where(taskItem => !taskItem.IsAvailableForMeasurement))
       {

@@ -37,18 +37,16 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
         public override void Initialize()
         {
             this.AbsoluteAutoStart = EnumOsAlarmAutostartType.ABSOLUTE == this.autostart.OsAlarmAutostartType;
-            // A negative alarm time is reported and leaves the cycle time at zero.
+            // A negative alarm time is reported and leaves the alarm time at zero.
             if (this.autostart.OsAlarmAlarmTime >= 0)
             {
-                this.AutostartCycleTime = Convert.ToUInt32(this.autostart.OsAlarmCycleTime);
+                this.AutostartAlarmTime = Convert.ToUInt32(this.autostart.OsAlarmAlarmTime);
             }
             else
             {
                 this.moduleViewBuilder.ReportIssue(new OsAlarmAlarmTimeSmallerZero(this.alarm.GetName()).Submit());
             }
-            // This conversion runs even for a negative alarm time, where Convert.ToUInt32 throws
-            // after the issue is reported.
-            this.AutostartAlarmTime = Convert.ToUInt32(this.autostart.OsAlarmAlarmTime);
+            this.AutostartCycleTime = Convert.ToUInt32(this.autostart.OsAlarmCycleTime);
             this.ReferencedApplicationModes = this.GetReferencedApplicationModes();
         }
 

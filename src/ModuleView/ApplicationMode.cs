@@ -262,12 +262,11 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
 		IEnumerable<IAlarm> DetermineAutostartedAlarms(IOsAppMode applicationMode,
 			ModuleViewBuilder builder)
 		{
-			// The alarm list is built from OsTaskRef, the same reference list used for the
-			// autostarted tasks.
+			// The alarm list is built from OsAlarmRef.
 			IList<IAlarm> alarms = new List<IAlarm>();
 
 			// for each refp
-			foreach (string refp in applicationMode.OsTaskRef)
+			foreach (string refp in applicationMode.OsAlarmRef)
 			{
 				// solve the reference
 				IAlarm alarm = builder.GetAlarm(refp, applicationMode);

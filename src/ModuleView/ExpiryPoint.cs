@@ -161,7 +161,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
 				this.MaximumAdvance = Convert.ToUInt64(firstAdj.OsScheduleTableMaxAdvance);
 
 				// evaluate the retard property
-				this.MaximumRetard = Convert.ToUInt64(firstAdj.OsScheduleTableMaxAdvance);
+				this.MaximumRetard = Convert.ToUInt64(firstAdj.OsScheduleTableMaxRetard);
 
 				// check for the only allowed situation
 				if (this.expiryPoint.OsScheduleTblAdjustableExpPoint.Last() != firstAdj)

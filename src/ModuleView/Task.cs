@@ -137,7 +137,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
 			// Tasks with events are never measurable; otherwise a cyclic autostarting alarm or a
 			// repeating autostarting table in the default application mode makes them so.
 			this.IsAvailableForMeasurement = (this.Events.Any()) ? false : osView.Alarms.Any(item => (item.TaskToTrigger == this) && item.Autostarts.Any(start => start.ReferencedApplicationModes.Contains(osView.DefaultApplicationMode) && (0U != start.AutostartCycleTime)))
-											   || osView.ScheduleTables.Any(item => item.IsRepeating && item.ExpiryPoints.Any(point => point.Value.EventAssociatedTasks.Contains(this)) && item.Autostarts.Any(start => start.ReferencedApplicationModes.Contains(osView.DefaultApplicationMode)));
+											   || osView.ScheduleTables.Any(item => item.IsRepeating && item.ExpiryPoints.Any(point => point.Value.TasksToActivate.Contains(this)) && item.Autostarts.Any(start => start.ReferencedApplicationModes.Contains(osView.DefaultApplicationMode)));
 
 			this.RasterId = -1;
 			if (this.IsAvailableForMeasurement)

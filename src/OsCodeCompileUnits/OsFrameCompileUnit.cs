@@ -330,10 +330,10 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
                         // This outer #if is closed only by the #endif after the execution block
                         // array, so the event tables, task table, expiry points, schedule table
                         // blocks and execution blocks exist only when NUMBER_OF_SCHEDULE_TABLES is
-                        // greater than 1.
+                        // greater than 0.
                         this.GeneratedCodeFile.VariableDefinitions.Add(
                             new CCodePreprocessorDirectiveStatement(CCodePreprocessorDirective.If,
-                                new CCodeBinaryOperatorExpression("NUMBER_OF_SCHEDULE_TABLES".ToCodeExpression(), CCodeBinaryOperatorType.GreaterThan, 1.ToCodeExpression())));
+                                new CCodeBinaryOperatorExpression("NUMBER_OF_SCHEDULE_TABLES".ToCodeExpression(), CCodeBinaryOperatorType.GreaterThan, 0.ToCodeExpression())));
 
                         // The event mask table and its task table share a single guard, so they
                         // exist together and both have NUMBER_OF_ALL_SCHED_TBL_EVENTS entries, one
@@ -385,7 +385,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
                                 string.Format(ScheduleTableExecutionBlocksGlobalArrayName, "NUMBER_OF_SCHEDULE_TABLES"),
                                 "OS_SCHEDULE_TABLES_EXEC_CONTROL_BLOCK".ToCodeExpression()));
 
-                        // This closes the NUMBER_OF_SCHEDULE_TABLES > 1 guard opened before the
+                        // This closes the NUMBER_OF_SCHEDULE_TABLES > 0 guard opened before the
                         // event tables.
                         this.GeneratedCodeFile.VariableDefinitions.Add(
                             new CCodePreprocessorDirectiveStatement(CCodePreprocessorDirective.EndIf));

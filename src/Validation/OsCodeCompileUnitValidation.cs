@@ -149,7 +149,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Validation
 
 			foreach (IExpiryPoint item in expiryPoints)
 			{
-				if (!item.TasksToActivate.Any() && item.EventsToSet.Any())
+				if (!item.TasksToActivate.Any() && !item.EventsToSet.Any())
 				{
 					new OsExpiryPointNoTaskEvent(item.Name).Submit();
 				}
