@@ -419,13 +419,13 @@ namespace torneTec.Common.CCodeDom.CCodeMembers
 
     public class CCodeFunctionInvokeExpression : CCodeExpression
     {
+        private readonly string functionName;
+
         public CCodeFunctionInvokeExpression(string functionName)
         {
-            this.FunctionName = functionName;
+            this.functionName = functionName;
             this.Parameters = new CCodeExpressionCollection();
         }
-
-        public string FunctionName { get; private set; }
 
         /// <summary>
         /// Gets the arguments; a value that is no expression is written as it is.
@@ -434,7 +434,7 @@ namespace torneTec.Common.CCodeDom.CCodeMembers
 
         public override string ToCode()
         {
-            return this.FunctionName + "(" + this.Parameters.ToArgumentList() + ")";
+            return this.functionName + "(" + this.Parameters.ToArgumentList() + ")";
         }
     }
 
@@ -525,15 +525,15 @@ namespace torneTec.Common.CCodeDom.CCodeMembers
         {
         }
 
+        private readonly string name;
+
         public CCodeDefineStatement(string name, ICCodeExpression expression, string comment)
         {
-            this.Name = name;
+            this.name = name;
             this.Expression = expression;
             this.Comment = comment;
             this.PreStatements = new CCodeStatementCollection();
         }
-
-        public string Name { get; private set; }
 
         public ICCodeExpression Expression { get; set; }
 
@@ -544,7 +544,7 @@ namespace torneTec.Common.CCodeDom.CCodeMembers
 
         internal override IEnumerable<string> Lines()
         {
-            var define = "#define " + this.Name;
+            var define = "#define " + this.name;
             var value = this.Expression == null ? new string[0] : LinesOf(CCodeExpression.WithComment(this.Expression)).ToArray();
             var lines = this.PreStatements.ToCodeLines().ToList();
             if (value.Length == 1)
@@ -592,14 +592,14 @@ namespace torneTec.Common.CCodeDom.CCodeMembers
     /// </summary>
     public class CCodeVariableDeclarationStatement : CCodeStatement
     {
+        private readonly CCodeTypeReference type;
+
         public CCodeVariableDeclarationStatement(CCodeTypeReference type, string name)
         {
-            this.Type = type;
+            this.type = type;
             this.Name = name;
             this.ArraySizes = new CCodeExpressionCollection();
         }
-
-        public CCodeTypeReference Type { get; private set; }
 
         public string Name { get; private set; }
 
@@ -610,7 +610,7 @@ namespace torneTec.Common.CCodeDom.CCodeMembers
 
         internal string ToCode()
         {
-            return this.Type.Name + " " + this.Name + string.Concat(this.ArraySizes.Select(size => "[" + size.ToCode() + "]"));
+            return this.type.Name + " " + this.Name + string.Concat(this.ArraySizes.Select(size => "[" + size.ToCode() + "]"));
         }
 
         internal override IEnumerable<string> Lines()

@@ -9,7 +9,6 @@ namespace torneTec.CmnEcuConfigBaseServices
     using System.Globalization;
     using System.IO;
     using System.Linq;
-    using System.Reflection;
     using System.Xml.Linq;
 
     /// <summary>
