@@ -1,7 +1,6 @@
 // What the generated files hold for alarms, autostarts, base rates, schedule tables and hooks.
 using Xunit;
 using static OsCodeGenerator.Tests.Host;
-using static OsCodeGenerator.Tests.ModuleViewRuleTests;
 
 namespace OsCodeGenerator.Tests
 {

@@ -61,7 +61,24 @@ namespace OsCodeGenerator.Tests
         /// </summary>
         internal static string[] Messages()
         {
-            return MessageLog.Messages.Select(message => message.MessageText.Split(' ')[0] + " " + message.MessageText.Split(' ')[3].TrimEnd(':')).ToArray();
+            return MessageLog.Messages.Select(message => message.MessageText.Split(' ')).Select(words => words[0] + " " + words[3].TrimEnd(':')).ToArray();
+        }
+
+        /// <summary>
+        /// Gets the lines inside the braces that a marker opens, without indentation and line continuations.
+        /// </summary>
+        internal static string Block(string text, string marker)
+        {
+            var start = text.IndexOf(marker, System.StringComparison.Ordinal) + marker.Length;
+            Assert.True(start >= marker.Length && marker.EndsWith('{'), marker + " is missing");
+            var end = start;
+            for (var depth = 1; depth > 0; end++)
+            {
+                depth += text[end] == '{' ? 1 : text[end] == '}' ? -1 : 0;
+            }
+
+            var lines = text.Substring(start, end - 1 - start).Split('\n').Select(line => line.TrimEnd('\\').Trim());
+            return string.Join("\n", lines.Where(line => line.Length > 0));
         }
 
         internal static string Task(string name, int priority, string more = "")

@@ -1,6 +1,5 @@
 // The rules of the module view: system timer, stack sizes, application modes, event masks, resources
 // and the checks that discard a view.
-using System.Linq;
 using Xunit;
 using static OsCodeGenerator.Tests.Host;
 
@@ -102,23 +101,6 @@ namespace OsCodeGenerator.Tests
             Assert.StartsWith("OS_TASKPRIORITY_MAX", Block(header, "Definition for resource RES_SCHEDULER */ {"));
             Assert.Contains("#define ResA (ResourceType)1", header);
             Assert.Contains("#define RES_SCHEDULER (ResourceType)0", header);
-        }
-
-        /// <summary>
-        /// Gets the lines inside the braces that a marker opens, without indentation and line continuations.
-        /// </summary>
-        internal static string Block(string text, string marker)
-        {
-            var start = text.IndexOf(marker, System.StringComparison.Ordinal) + marker.Length;
-            Assert.True(start >= marker.Length && marker.EndsWith('{'), marker + " is missing");
-            var end = start;
-            for (var depth = 1; depth > 0; end++)
-            {
-                depth += text[end] == '{' ? 1 : text[end] == '}' ? -1 : 0;
-            }
-
-            var lines = text.Substring(start, end - 1 - start).Split('\n').Select(line => line.TrimEnd('\\').Trim());
-            return string.Join("\n", lines.Where(line => line.Length > 0));
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using torneTec.Selvoro.Common.Libraries.BuilderTypes.Topology;
 using Xunit;
 using static OsCodeGenerator.Tests.Host;
-using static OsCodeGenerator.Tests.ModuleViewRuleTests;
 
 namespace OsCodeGenerator.Tests
 {
