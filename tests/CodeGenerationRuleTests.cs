@@ -23,6 +23,7 @@ namespace OsCodeGenerator.Tests
             Assert.Contains("(TickType)20 /* Alarm cycle time in counter ticks. */", Block(header, "/* Activate */ {"));
             Assert.Contains("(EventMaskType)8 /* Mask for event 'Ev'. */", Block(header, "/* Wake */ {"));
             Assert.Contains("OnCall /* Callback function. */", Block(header, "/* Call */ {"));
+            Assert.Contains("OS_ALARMACTION_INCREMENTCOUNTER /* Alarm action. */", Block(header, "/* Count */ {"));
             Assert.Contains("Ticks /* Counter which should increment */", Block(header, "/* Count */ {"));
             Assert.Contains("void OnCall(void);", header);
 
@@ -34,16 +35,18 @@ namespace OsCodeGenerator.Tests
         }
 
         [Fact]
-        public void BaseRateTasks_AreTheTasksOfTheFastestCyclicAlarmsOrTheIdleLoop()
+        public void BaseRateTasks_AreTheTasksOfTheFastestCyclicAlarmsOrTablesOrTheIdleLoop()
         {
             var header = Generate(Generator(
-                "<OsAppMode name='OSDEFAULTAPPMODE' /><OsAppMode name='Quiet' />" + Task("Slow", 1) + Task("Fast", 2) + Task("Once", 3) +
+                "<OsAppMode name='OSDEFAULTAPPMODE' /><OsAppMode name='Quiet' /><OsAppMode name='Tabled' />" + Task("Slow", 1) + Task("Fast", 2) + Task("Once", 3) +
                 Alarm("SlowAlarm", ActivateTask("Slow"), Autostart(0, 10)) + Alarm("FastAlarm", ActivateTask("Fast"), Autostart(0, 5)) +
-                Alarm("OnceAlarm", ActivateTask("Once"), Autostart(0, 0) + Autostart(0, 0, "Quiet").Replace("'S'", "'S2'"))))["Os_Cfg.h"];
+                Alarm("OnceAlarm", ActivateTask("Once"), Autostart(0, 0) + Autostart(0, 0, "Quiet").Replace("'S'", "'S2'")) +
+                ScheduleTable("Table", 20, ExpiryPoint("P1", 0, "Slow")).Replace(">OSDEFAULTAPPMODE<", ">Tabled<")))["Os_Cfg.h"];
 
             Assert.Contains("#define BASIC_RATE_TASK Fast", header);
             Assert.Contains("Fast /* Task with smallest triggering rate in application mode OSDEFAULTAPPMODE */", header);
             Assert.Contains("IDLE_LOOP /* Task with smallest triggering rate in application mode Quiet */", header);
+            Assert.Contains("Slow /* Task with smallest triggering rate in application mode Tabled */", header);
         }
 
         [Fact]
@@ -62,6 +65,21 @@ namespace OsCodeGenerator.Tests
                 Block(header, "#define OS_EXPIRY_POINTS_TASKS \\\n{"));
             Assert.Contains("#define NUMBER_OF_EXPIRY_POINTS 3", header);
             Assert.Contains("StartScheduleTableAbs(Second, 0.0f);", Block(files["Os_Frm.c"], "if (OSDEFAULTAPPMODE == appMode)\n    {"));
+
+            // The blocks are grouped by counter, and a table's expiry points are emitted by offset.
+            var sync = "<OsScheduleTableSync name='Sync'><OsScheduleTblSyncStrategy>EXPLICIT</OsScheduleTblSyncStrategy><OsScheduleTblExplicitPrecision>2</OsScheduleTblExplicitPrecision></OsScheduleTableSync>";
+            header = Generate(Generator(Task("T1", 1) + Task("T2", 2) +
+                ScheduleTable("OnTicks", 100, ExpiryPoint("P50", 50, "T1") + ExpiryPoint("P0", 0, "T2"), sync + sync.Replace("'Sync'", "'None'").Replace("EXPLICIT<", "NONE<")).Replace(">SystemTimer<", ">Ticks<") +
+                ScheduleTable("OnTimer", 10, ExpiryPoint("Q0", 0, "T1")),
+                counters: SystemTimer + "<OsCounter name='Ticks'><OsCounterType>SOFTWARE</OsCounterType><OsCounterMaxAllowedValue>1000</OsCounterMaxAllowedValue></OsCounter>"))["Os_Cfg.h"];
+            Assert.Equal("&g_ExpPnts[2] /* pointer to expiry point table */,\n0 /* ID of counter 'SystemTimer' which drives this schedule table  */,\nOSDEFAULTAPPMODE /* application mode */,\n" +
+                         "(TickType)10 /* duration of schedule table */,\n1 /* number of expiry points */,\n0 /* schedule table explicit precision */,\n" +
+                         "OS_TRUE /* schedule table is repeating */,\nNONE_SYNCHRONISATION /* schedule table synchronisation */", Block(header, "/* OnTimer */ {"));
+            Assert.EndsWith("2 /* schedule table explicit precision */,\nOS_TRUE /* schedule table is repeating */,\nEXPLICIT_SYNCHRONISATION /* schedule table synchronisation */", Block(header, "/* OnTicks */ {"));
+            Assert.StartsWith("&g_ExpPnts[0] /* pointer to expiry point table */", Block(header, "/* OnTicks */ {"));
+            var exec = Block(header, "#define OS_SCHEDULE_TABLES_EXEC_CONTROL_BLOCK \\\n{");
+            Assert.True(exec.IndexOf("&g_SchedTbl[0]") < exec.IndexOf("&g_SchedTbl[1]"));
+            Assert.Contains("g_SchedTblExec + 1 /* Pointer to connected schedule tables */", Block(header, "/* Ticks */ {"));
         }
 
         [Fact]

@@ -18,7 +18,12 @@ namespace OsCodeGenerator.Tests
         {
             Assert.True(Generator(TwoTasks).CreateModuleView());
 
-            Assert.False(Generator(Task("Task10ms", 10, "<OsTaskEventRef>NoSuchEvent</OsTaskEventRef>")).CreateModuleView());
+            // A second view of the same configuration finds the idle task and scheduler resource of the first.
+            var generator = Generator("<OsOS><OsUseResScheduler>true</OsUseResScheduler></OsOS>" + TwoTasks);
+            Assert.True(generator.CreateModuleView());
+            Assert.True(generator.CreateModuleView());
+
+            Assert.False(Generator("<OsEvent name='Ev' />" + Task("Task10ms", 10, "<OsTaskEventRef>Ev</OsTaskEventRef><OsTaskEventRef>NoSuchEvent</OsTaskEventRef>")).CreateModuleView());
             Assert.Contains("Error OsTaskEventNotValid", Messages());
         }
 

@@ -80,10 +80,13 @@ namespace OsCodeGenerator.Tests
         {
             var header = Generate(Generator(
                 "<OsEvent name='E1'><OsEventMask>1</OsEventMask></OsEvent><OsEvent name='E4'><OsEventMask>4</OsEventMask></OsEvent><OsEvent name='Auto' />" +
-                Task("Waiter", 3, "<OsTaskEventRef>E1</OsTaskEventRef><OsTaskEventRef>E4</OsTaskEventRef><OsTaskEventRef>Auto</OsTaskEventRef>")))["Os_Cfg.h"];
+                Task("Waiter", 3, "<OsTaskEventRef>E1</OsTaskEventRef><OsTaskEventRef>E4</OsTaskEventRef><OsTaskEventRef>Auto</OsTaskEventRef>") +
+                "<OsEvent name='A1' /><OsEvent name='A2' />" + Task("Pair", 4, "<OsTaskEventRef>A1</OsTaskEventRef><OsTaskEventRef>A2</OsTaskEventRef>")))["Os_Cfg.h"];
 
             Assert.Contains("#define E4 (EventMaskType)4", header);
             Assert.Contains("#define Auto (EventMaskType)2", header);
+            Assert.Contains("#define A1 (EventMaskType)2", header);
+            Assert.Contains("#define A2 (EventMaskType)1", header);
         }
 
         [Fact]

@@ -35,11 +35,15 @@ namespace OsCodeGenerator.Tests
         }
 
         [Fact]
-        public void AlarmAutostart_ReportsANegativeAlarmTimeInsteadOfFailingOnIt()
+        public void AlarmAutostart_ReportsANegativeAlarmOrCycleTimeInsteadOfFailingOnIt()
         {
             Assert.False(Generator(Task("Task1", 1) + Alarm("Alarm1", ActivateTask("Task1"), Autostart(-1, 10))).CreateModuleView());
 
             Assert.Contains("Error OsAlarmAlarmTimeSmallerZero", Messages());
+            Assert.DoesNotContain(Messages(), message => message.StartsWith("Fatal", StringComparison.Ordinal));
+
+            Assert.False(Generator(Task("Task1", 1) + Alarm("Alarm1", ActivateTask("Task1"), Autostart(1, -10))).CreateModuleView());
+            Assert.Contains("Error OsAlarmCycleTimeSmallerZero", Messages());
             Assert.DoesNotContain(Messages(), message => message.StartsWith("Fatal", StringComparison.Ordinal));
         }
 

@@ -46,7 +46,15 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
             {
                 this.moduleViewBuilder.ReportIssue(new OsAlarmAlarmTimeSmallerZero(this.alarm.GetName()).Submit());
             }
-            this.AutostartCycleTime = Convert.ToUInt32(this.autostart.OsAlarmCycleTime);
+            // A negative cycle time is reported the same way and leaves the cycle time at zero.
+            if (this.autostart.OsAlarmCycleTime >= 0)
+            {
+                this.AutostartCycleTime = Convert.ToUInt32(this.autostart.OsAlarmCycleTime);
+            }
+            else
+            {
+                this.moduleViewBuilder.ReportIssue(new OsAlarmCycleTimeSmallerZero(this.alarm.GetName()).Submit());
+            }
             this.ReferencedApplicationModes = this.GetReferencedApplicationModes();
         }
 

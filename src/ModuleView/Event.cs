@@ -129,15 +129,10 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
 						// we now need -always- expanded state
 						wantedEvent = true;
 					}
-					// another event
-					else
+					// another event: account its mask, the defined one or the one computed for it
+					else if (eve != null)
 					{
-						// we can only override task mask values if we got some defined
-						if (eve.OsEventMask != null && (eve.OsEventMask != 0))
-						{
-							// we got a defined mask, so let's account it
-							taskMask |= (ulong)eve.OsEventMask.Value;
-						}
+						taskMask |= this.moduleViewBuilder.GetEvent(eve).EventMask;
 					}
 				}
 				// account this mask for the total sum

@@ -10,7 +10,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
     /// <summary>
     /// Read-only view over one OS configuration; everything is computed once in the constructor,
     /// and the constructor also adds the scheduler resource and the idle task to the configuration
-    /// it is given.
+    /// it is given, unless it holds them already.
     /// </summary>
     internal class OperatingSystemModuleView : IOperatingSystemView
     {
@@ -274,8 +274,8 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
                 triggerings.Add(applicationMode, null);
             }
 
-            // Alarms are evaluated before schedule tables, and the schedule-table step only adds
-            // modes that are not yet present.
+            // Alarms are evaluated before schedule tables, and the schedule-table step only fills
+            // modes that no alarm has triggered.
             DetermineBaseRateTasksFromAlarms(triggerings);
             DetermineBaseRateTasksFromScheduleTables(triggerings);
 
@@ -321,9 +321,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
                                 {
                                     foreach (var applicationMode in currentAutoStart.ReferencedApplicationModes)
                                     {
-                                        if (!triggerings.ContainsKey(applicationMode))
+                                        if (!triggerings.ContainsKey(applicationMode) || triggerings[applicationMode] == null)
                                         {
-                                            triggerings.Add(applicationMode, new Tuple<double, ITask>(minimalTime, task));
+                                            triggerings[applicationMode] = new Tuple<double, ITask>(minimalTime, task);
                                         }
                                     }
                                 }
@@ -517,8 +517,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
                 taskList.Add(task);
             }
 
-            // SingleOrDefault throws if IDLE_LOOP was already configured, since
-            // UpdateConfiguration adds another.
+            // UpdateConfiguration leaves a single IDLE_LOOP in the configuration.
             ITask idleLoopTask = taskList.SingleOrDefault(tsk => string.Equals(tsk.Name, "IDLE_LOOP", StringComparison.InvariantCulture));
             if (idleLoopTask != null)
             {
@@ -541,15 +540,17 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
         {
             if (operatingSystemConfiguration.OsOS.OsUseResScheduler)
             {
-                // Only added when the OS uses the scheduler resource; the name must match
-                // Resource.SchedulerResourceName.
-                var resource = operatingSystemConfiguration.OsResource.AddNew(Resource.SchedulerResourceName);
+                // Only added when the OS uses the scheduler resource and the configuration does not
+                // hold it yet; the name must match Resource.SchedulerResourceName.
+                var resource = operatingSystemConfiguration.OsResource.FirstOrDefault(res => string.Equals(res.GetName(), Resource.SchedulerResourceName, StringComparison.InvariantCultureIgnoreCase))
+                               ?? operatingSystemConfiguration.OsResource.AddNew(Resource.SchedulerResourceName);
                 resource.OsResourceProperty = EnumOsResourceProperty.STANDARD;
             }
 
-            // IDLE_LOOP is always added; activation 1, the lowest 16-bit priority and full
-            // preemption put it below every other task.
-            var task = operatingSystemConfiguration.OsTask.AddNew("IDLE_LOOP");
+            // IDLE_LOOP is added unless the configuration holds it already; activation 1, the lowest
+            // 16-bit priority and full preemption put it below every other task.
+            var task = operatingSystemConfiguration.OsTask.FirstOrDefault(tsk => string.Equals(tsk.GetName(), "IDLE_LOOP", StringComparison.InvariantCulture))
+                       ?? operatingSystemConfiguration.OsTask.AddNew("IDLE_LOOP");
             task.OsTaskActivation = 1;
             task.OsTaskPriority = -32768;
             task.OsTaskSchedule = EnumOsTaskSchedule.FULL;

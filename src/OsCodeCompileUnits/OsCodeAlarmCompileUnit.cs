@@ -14,7 +14,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
     /// </summary>
     internal static class OsCodeAlarmCompileUnit
     {
-        private const string AlarmActionIncrementCounter = "OS_ALARMACION_INCREMENTCOUNTER";
+        private const string AlarmActionIncrementCounter = "OS_ALARMACTION_INCREMENTCOUNTER";
         private const string AlarmActionCallback = "OS_ALARMACTION_CALLBACK";
         private const string AlarmActionSetEvent = "OS_ALARMACTION_SETEVENT";
         private const string AlarmActionActivateTask = "OS_ALARMACTION_ACTIVATETASK";

@@ -78,13 +78,13 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
             cExpr1.Add("OS_FALSE".ToCodeExpression("Is initialized?"));
 
             ICCodeExpression cExpr;
-            // With connected tables the pointer is g_SchedTblExec plus ScheduleTableIndex, e.g.
-            // g_SchedTblExec + 2; otherwise a zero pointer is emitted and the following count is
-            // 0.
+            // With connected tables the pointer is g_SchedTblExec plus the number of tables of the
+            // counters before this one, e.g. g_SchedTblExec + 2; otherwise a zero pointer is
+            // emitted and the following count is 0.
             if (counter.ConnectedScheduleTables.Any())
             {
                 cExpr = new CCodeBinaryOperatorExpression(GlobalScheduleTablesArray,
-                    CCodeBinaryOperatorType.Add, counter.ScheduleTableIndex.ToCodeExpression());
+                    CCodeBinaryOperatorType.Add, operatingSystem.Counters.TakeWhile(item => item != counter).Sum(item => item.ConnectedScheduleTables.Count()).ToCodeExpression());
                 cExpr.Comment = "Pointer to connected schedule tables";
                 cExpr1.Add(cExpr);
             }

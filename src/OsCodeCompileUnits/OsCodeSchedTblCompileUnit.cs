@@ -99,7 +99,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
             if (scheduleTable.ExpiryPoints.Any())
             {
                 // Only the dictionary values are emitted, in the order the dictionary enumerates
-                // them, which must match the order ExpiryPointIndex expects.
+                // them (by offset), which is the order the schedule table block expects.
                 foreach (var expiryPoint in scheduleTable.ExpiryPoints.Select(item => item.Value))
                 {
                     initExpression.Add(CreateExpiryPointControlBlockItem(expiryPoint, scheduleTable, operatingSystem));
@@ -236,9 +236,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
 
             var counter = schedTbl.ReferencedCounter;
 
-            // ExpiryPointIndex must be the position of this table's first expiry point in
-            // g_ExpPnts; the expiry points are counted below.
-            var exp0 = new CCodeBinaryOperatorExpression("g_ExpPnts".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, schedTbl.ExpiryPointIndex.ToCodeExpression())
+            // The position of this table's first expiry point in g_ExpPnts, which holds the expiry
+            // points table by table in schedule table order; the expiry points are counted below.
+            var exp0 = new CCodeBinaryOperatorExpression("g_ExpPnts".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, operatingSystem.ScheduleTables.TakeWhile(table => table != schedTbl).Sum(table => table.ExpiryPoints.Count()).ToCodeExpression())
             {
                 Comment = "pointer to expiry point table"
             };
@@ -249,28 +249,22 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
             // Count() walks the sequence again each time it is called.
             exps.Add(schedTbl.ExpiryPoints.Count().ToCodeExpression("number of expiry points"));
 
+            // The first strategy fills the synchronisation fields; a table without one has no
+            // synchronisation.
+            var strategy = schedTbl.SynchronizationStrategies.FirstOrDefault();
+
             // The precision entry exists only when the OS has explicitly synchronizing tables,
             // matching the optional fields in the runtime block.
             if (operatingSystem.HasExplicitlySynchronizingScheduleTables)
             {
-                // One entry per strategy; the C struct expects the count to line up with its
-                // precision field.
-                foreach (var strategy in schedTbl.SynchronizationStrategies)
-                {
-                    exps.Add(strategy.ExplicitSynchronizingPrecision.ToCodeExpression("schedule table explicit precision"));
-                }
+                exps.Add((strategy == null ? 0UL : strategy.ExplicitSynchronizingPrecision).ToCodeExpression("schedule table explicit precision"));
             }
 
             // Written as the OS boolean macros so the generated C does not depend on the C# bool
             // text.
             exps.Add((schedTbl.IsRepeating ? "OS_TRUE" : "OS_FALSE").ToCodeExpression("schedule table is repeating"));
 
-            // One synchronisation type is emitted per strategy, so the number of entries depends
-            // on how many strategies the table has.
-            foreach (var strategy in schedTbl.SynchronizationStrategies)
-            {
-                exps.Add(strategy.SynchronizationType.ToCodeExpression("schedule table synchronisation"));
-            }
+            exps.Add((strategy == null ? "NONE_SYNCHRONISATION" : strategy.SynchronizationType).ToCodeExpression("schedule table synchronisation"));
 
             return exps;
         }
@@ -302,7 +296,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
             uint autoStartCount = 0;
             ulong absoluteOffset = 0;
             // 3 matches none of the three start-type constants, so with no autostart the state
-            // block below gets no state entry unless the OS has application modes.
+            // block below marks the table as stopped.
             uint startType = 3;
 
             // Autostart values are read only when the OS defines no application modes; otherwise
@@ -337,9 +331,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
             exps.Add(absoluteOffset.ToCodeExpression("match sync/drive counter"));
             exps.Add(0.ToCodeExpression("Next schedule table"));
 
-            // Links back to the constant block by ItemId, so g_SchedTbl must be indexed in the
-            // same order as ItemId.
-            var exp0 = new CCodeBinaryOperatorExpression("g_SchedTbl".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, schedTbl.ItemId.ToCodeExpression())
+            // Links back to the constant block, which g_SchedTbl holds at the same position, as
+            // both arrays are ordered by counter.
+            var exp0 = new CCodeBinaryOperatorExpression("g_SchedTbl".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, operatingSystem.Counters.SelectMany(counter => counter.ConnectedScheduleTables).ToList().IndexOf(schedTbl).ToCodeExpression())
             {
                 Comment = "Pointer to constant schedule table"
             };
@@ -370,7 +364,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
             if (!operatingSystem.ApplicationModes.Any())
             {
                 // Absolute and relative autostarts both count as running; a synchronous autostart
-                // waits, and startType 3 (no autostart) adds no state field here.
+                // waits, and startType 3 (no autostart) is stopped.
                 if ((startType == ScheduleTableAbsoluteStartType) || (startType == ScheduleTableRelativeStartType))
                 {
                     if (allExplicitSynchronizingsAreOff)
@@ -385,6 +379,10 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
                 else if (startType == ScheduleTableSynchronousStartType)
                 {
                     exps.Add(new CCodePrimitiveExpression(ScheduleTableModeWaiting, "state of schedule table"));
+                }
+                else
+                {
+                    exps.Add(new CCodePrimitiveExpression(ScheduleTableModeStopped, "state of schedule table"));
                 }
             }
             else

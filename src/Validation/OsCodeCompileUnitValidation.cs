@@ -32,8 +32,10 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Validation
 		/// <returns>True if the collection has more than one item.</returns>
 		internal static bool ContainsMoreThanOneItem<T>(this System.Collections.Generic.IEnumerable<T> collection)
 		{
-			System.Collections.Generic.IEnumerator<T> enumerator = collection.GetEnumerator();
-			return !enumerator.MoveNext() || enumerator.MoveNext();
+			using (System.Collections.Generic.IEnumerator<T> enumerator = collection.GetEnumerator())
+			{
+				return enumerator.MoveNext() && enumerator.MoveNext();
+			}
 		}
 
 		/// <summary>
@@ -167,6 +169,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Validation
 						if (task == null)
 						{
 							new OsExpiryPointEventNoValidTask(item.Name).Submit();
+							currentTaskIndex++;
 							continue;
 						}
 						else if (task.Events.Contains(expiryPointEvent) == false)
