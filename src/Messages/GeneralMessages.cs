@@ -20,11 +20,11 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
+			this.ModuleName = OsConstants.ModuleName;
 			// Every message in this file uses module 99 and submodule 1420, and only MessageCode
 			// tells them apart.
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 1;
 			this.DialogFormat = DialogFormat.normal;
 		}
@@ -43,9 +43,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 2;
 			this.DialogFormat = DialogFormat.normal;
 		}
@@ -64,9 +64,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 3;
 			this.DialogFormat = DialogFormat.normal;
 		}
@@ -85,9 +85,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 4;
 			this.DialogFormat = DialogFormat.normal;
 			// Parameters are passed in order, so the alarm name is the first placeholder in the
@@ -110,9 +110,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 5;
 			this.DialogFormat = DialogFormat.normal;
 			this.AddParameter(alarm);
@@ -135,9 +135,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 6;
 			this.DialogFormat = DialogFormat.normal;
 			this.AddParameter(alarm);
@@ -159,9 +159,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 7;
 			this.DialogFormat = DialogFormat.normal;
 			this.AddParameter(alarm);
@@ -181,9 +181,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 8;
 			this.DialogFormat = DialogFormat.normal;
 			this.AddParameter(alarm);
@@ -203,9 +203,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 9;
 			this.DialogFormat = DialogFormat.normal;
 			this.AddParameter(alarm);
@@ -225,9 +225,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 10;
 			this.DialogFormat = DialogFormat.normal;
 			// The same message is also raised when the counter reference is empty or whitespace.
@@ -249,9 +249,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 11;
 			this.DialogFormat = DialogFormat.normal;
 			this.AddParameter(schedTbl);
@@ -273,9 +273,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.ERROR)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 12;
 			this.DialogFormat = DialogFormat.normal;
 			this.AddParameter(schedTbl);
@@ -299,9 +299,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.WARNING)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 13;
 			this.DialogFormat = DialogFormat.normal;
 			this.AddParameter(expirypnt);
@@ -324,9 +324,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
 			: base(Severity.WARNING)
 		{
 			// taken from the matrix
-			this.ModuleName = "OsCodeGenerator";
-			this.MainModuleNumber = 99;
-			this.SubModuleNumber = 1420;
+			this.ModuleName = OsConstants.ModuleName;
+			this.MainModuleNumber = OsConstants.MainModuleNumber;
+			this.SubModuleNumber = OsConstants.SubModuleNumber;
 			this.MessageCode = 14;
 			this.DialogFormat = DialogFormat.normal;
 			this.AddParameter(expirypoint);

@@ -12,13 +12,13 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsSystemTimerFound(string counter)
             : base(Severity.Info)
         {
-            this.ModuleName = "OsCodeGenerator";
+            this.ModuleName = OsConstants.ModuleName;
             // Every message in this file uses main module 99 and sub module 1420 and differs only
             // in MessageCode. Within this file, codes run from 15 to 64 with no gaps or repeats. A
             // new message should take 65, and existing codes should not be renumbered or reused,
             // or two classes would report under the same code.
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             // The code is fixed per class, so the class name and the code always travel together.
             // Moving a code to another class changes which text is shown for that situation.
             this.MessageCode = 15;
@@ -37,9 +37,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsTaskZeroActivation(string task)
             : base(Severity.Warning)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 16;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -54,9 +54,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsMultiActivationLimit(string task)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 17;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -68,9 +68,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsTaskNotExtended(string task)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 18;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -82,9 +82,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsTaskEventNotValid(string osEvent, string task)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 19;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -99,9 +99,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsTaskResourceNotValid(string resource, string task)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 20;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -119,9 +119,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsSchedTblSyncFail(string schedTbl, string counter)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 21;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -134,9 +134,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsExpiryPointEventNotValid(string osEvent, string expPnt)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 22;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -149,9 +149,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsExpiryPointEventTaskNotValid(string task, string expPnt)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 23;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -167,9 +167,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsExpiryPointEventNotValidInTask(string expPnt, string task)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 24;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -184,9 +184,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsExpiryPointTaskNotValid(string task, string expPnt)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 25;
             // This is one of only two messages in this file that use ModalDialog; the other is
             // OsNoSystemTimer. Every other message uses DoNotShow, so changing this line changes
@@ -202,9 +202,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsExpiryPointMaxAllValFail(string expPnt, string counter)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 26;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -221,9 +221,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsExpiryPointNotinRow(string schedTbl)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 27;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -239,9 +239,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsCounterHwIgnored(string counter)
             : base(Severity.Warning)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 28;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -257,9 +257,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsCounterNoHW()
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 29;
             this.DialogFormat = DialogFormat.DoNotShow;
         }
@@ -269,9 +269,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsCounterWrongTicksPerBase(string counter)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 30;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -283,9 +283,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsCounterWrongSecondsPerTick(string counter)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 31;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -297,9 +297,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsCounterNoSystemTimer(string counter)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 32;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -314,9 +314,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public RootContextOsValidation(string osconfiguration)
             : base(Severity.Info)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 33;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -332,9 +332,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsNoSystemTimer()
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 34;
             // Together with OsExpiryPointTaskNotValid, this is the only message here shown as a
             // modal dialog. A missing system timer is reported in a form the user has to
@@ -347,9 +347,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsCounterAutoAssign(string alarm, string counter)
             : base(Severity.Warning)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 35;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -368,9 +368,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsAlarmAlarmTimeSmallerZero(string alarm)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 36;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -386,9 +386,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsAlarmCycleTimeSmallerZero(string alarm)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 37;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -404,9 +404,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsAppModeNoAppMode()
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 38;
             this.DialogFormat = DialogFormat.DoNotShow;
         }
@@ -416,9 +416,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsAppModeNotValid(string name)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 39;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -433,9 +433,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsAppModeDefaultNotValid()
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 40;
             this.DialogFormat = DialogFormat.DoNotShow;
         }
@@ -445,9 +445,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsEventAutoGenerationFailed(string osevent)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 41;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -459,9 +459,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsEventNo64BitSupport(string osevent)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 42;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -478,9 +478,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsEventMaskIsNegative(object osevent)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 43;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -492,9 +492,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsExpiryPointNoAction(string exppoint)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 44;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -510,9 +510,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsAlarmEventNotValidInTask(string param1, string param2)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 45;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -525,9 +525,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsEventMasksAutoGenerated(string osEvent, string eventMask)
             : base(Severity.Info)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 46;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -543,9 +543,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public DetermingSystemTimer()
             : base(Severity.Info)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 47;
             this.DialogFormat = DialogFormat.DoNotShow;
         }
@@ -560,9 +560,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsAppModeNotDefined(string appModeId)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 48;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -575,9 +575,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsAppModeNameNotUnique(string appModeName)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 49;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -590,9 +590,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsAppModeIdNotUnique(string appModeId)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 50;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -605,9 +605,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsResourceSchedulerDeactivatedMessage()
             : base(Severity.Info)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 51;
             this.DialogFormat = DialogFormat.DoNotShow;
         }
@@ -618,9 +618,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public NonPreemptiveTaskReferencesInternalResourceMessage(String taskName, String resourceName)
             : base(Severity.Warning)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 52;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -634,9 +634,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public LinkedOsResourceIllegalReferenceMessage(String resourceName)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 53;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -649,9 +649,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsTaskStackSizeMustNotBeNegativeMessage(String taskName, int stackSize)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 54;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -671,9 +671,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsScheduleTableExpiryPointOffsetNotUniqueMessage(long offset)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 55;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -688,9 +688,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsScheduleTablesMustHaveAValidCounterReferenceMessage(string scheduleTableName)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 56;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -706,9 +706,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsInvalidCallbackFunction(string alarmName)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 57;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -725,9 +725,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public CodeGenerationError()
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 58;
             this.DialogFormat = DialogFormat.DoNotShow;
         }
@@ -741,9 +741,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public InvalidPlatformSpecification()
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 59;
             this.DialogFormat = DialogFormat.DoNotShow;
         }
@@ -754,9 +754,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public DefaultApplicationModeSelected(string appModeName)
             : base(Severity.Info)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 60;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -777,9 +777,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public NoDefaultApplicationModeDefined()
             : base(Severity.Warning)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 61;
             this.DialogFormat = DialogFormat.DoNotShow;
         }
@@ -793,9 +793,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public MultipleApplicationModesDefined()
             : base(Severity.Warning)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 62;
             this.DialogFormat = DialogFormat.DoNotShow;
         }
@@ -809,9 +809,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public OsExpiryPointEventNoValidTask(string expName)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 63;
             this.DialogFormat = DialogFormat.DoNotShow;
 
@@ -828,9 +828,9 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Messages
         public ApplicationModeNameNotValidMessage(string appModeName)
             : base(Severity.Error)
         {
-            this.ModuleName = "OsCodeGenerator";
-            this.MainModuleNumber = 99;
-            this.SubModuleNumber = 1420;
+            this.ModuleName = OsConstants.ModuleName;
+            this.MainModuleNumber = OsConstants.MainModuleNumber;
+            this.SubModuleNumber = OsConstants.SubModuleNumber;
             this.MessageCode = 64;
             this.DialogFormat = DialogFormat.DoNotShow;
 
