@@ -113,11 +113,11 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
                 return;
             }
 
-            foreach (IAlarmAutostart autostarts in this.Autostarts)
+            foreach (IAlarmAutostart autostart in this.Autostarts)
             {
                 // An alarm time equal to the counter maximum is allowed; only a larger value is
                 // reported.
-                if (autostarts.AutostartAlarmTime > this.ReferencedCounter.MaximumValue)
+                if (autostart.AutostartAlarmTime > this.ReferencedCounter.MaximumValue)
                 {
                     new OsAlarmTimeBiggerCounterMax(this.Name, this.ReferencedCounter.Name).Submit();
                 }

@@ -13,7 +13,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
         IScheduleTableAutostart
     {
         private readonly IOsScheduleTableAutostart autostart;
-        private readonly ModuleViewBuilder generator;
+        private readonly ModuleViewBuilder moduleViewBuilder;
 
         /// <summary>
         /// Gets a value indicating whether [start synchron].
@@ -51,12 +51,12 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
         /// Initializes a new instance of the <see cref="ScheduleTableAutostart"/> class.
         /// </summary>
         /// <param name="autostart">The autostart information.</param>
-        /// <param name="generator">The parent builder.</param>
-        public ScheduleTableAutostart(IOsScheduleTableAutostart autostart, ModuleViewBuilder generator)
+        /// <param name="moduleViewBuilder">The parent builder.</param>
+        public ScheduleTableAutostart(IOsScheduleTableAutostart autostart, ModuleViewBuilder moduleViewBuilder)
             : base(autostart)
         {
             this.autostart = autostart;
-            this.generator = generator;
+            this.moduleViewBuilder = moduleViewBuilder;
         }
 
         /// <summary>
@@ -70,10 +70,10 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
             // resulting list can be shorter than the configured references or empty.
             foreach (string appModeRef in this.autostart.OsScheduleTableAppModeRef)
             {
-                IApplicationMode match = this.generator.GetApplicationMode(appModeRef, this.autostart);
+                IApplicationMode match = this.moduleViewBuilder.GetApplicationMode(appModeRef, this.autostart);
                 if (match == null)
                 {
-                    this.generator.ReportIssue(new OsAppModeNotValid(this.autostart.GetName()).Submit());
+                    this.moduleViewBuilder.ReportIssue(new OsAppModeNotValid(this.autostart.GetName()).Submit());
                 }
                 else
                 {
