@@ -48,10 +48,10 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
             var counter = alarm.ReferencedCounter;
             initExpression.Add(counter.ItemId.ToCodeExpression(OsConstants.CounterType, string.Format("ID of counter '{0}' which triggers this alarm", counter.Name)));
 
-            var alarmAcitve = new CCodeExpressionCollection();
-            alarmAcitve.Add("OS_TRUE".ToCodeExpression("Active in all sub systems"));
+            var alarmActive = new CCodeExpressionCollection();
+            alarmActive.Add("OS_TRUE".ToCodeExpression("Active in all sub systems"));
 
-            initExpression.Add(alarmAcitve);
+            initExpression.Add(alarmActive);
 
             // Position in Counter chain.
             initExpression.Add(0.ToCodeExpression(OsConstants.TickType, "Alarm general offset."));

@@ -38,63 +38,63 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
         /// </summary>
         private static ICCodeExpression CreateCounterControlBlockItem(ICounter counter, IOperatingSystemView operatingSystem)
         {
-            var cExpr1 = new CCodeExpressionCollection();
-            cExpr1.Comment = counter.Name;
+            var counterItem = new CCodeExpressionCollection();
+            counterItem.Comment = counter.Name;
 
-            var cExpr2 = new CCodeExpressionCollection();
-            cExpr2.Add(0.ToCodeExpression(OsConstants.TickType, "Counter value."));
-            cExpr1.Add(cExpr2);
+            var fieldGroup = new CCodeExpressionCollection();
+            fieldGroup.Add(0.ToCodeExpression(OsConstants.TickType, "Counter value."));
+            counterItem.Add(fieldGroup);
 
-            cExpr2 = new CCodeExpressionCollection();
-            cExpr2.Add(0.ToCodeExpression(OsConstants.TickType, "Old simulation time (per sub system)"));
-            cExpr1.Add(cExpr2);
+            fieldGroup = new CCodeExpressionCollection();
+            fieldGroup.Add(0.ToCodeExpression(OsConstants.TickType, "Old simulation time (per sub system)"));
+            counterItem.Add(fieldGroup);
 
-            cExpr1.Add(counter.MaximumValue.ToCodeExpression(OsConstants.TickType, "OSMAXALLOWEDVALUE_" + counter.Name));
-            cExpr1.Add(counter.MinimumCycle.ToCodeExpression(OsConstants.TickType, "OSMINCYCLE_" + counter.Name));
-            cExpr1.Add(counter.TicksPerBaseTime.ToCodeExpression(OsConstants.TickType, "OSTICKSPERBASE_" + counter.Name));
+            counterItem.Add(counter.MaximumValue.ToCodeExpression(OsConstants.TickType, "OSMAXALLOWEDVALUE_" + counter.Name));
+            counterItem.Add(counter.MinimumCycle.ToCodeExpression(OsConstants.TickType, "OSMINCYCLE_" + counter.Name));
+            counterItem.Add(counter.TicksPerBaseTime.ToCodeExpression(OsConstants.TickType, "OSTICKSPERBASE_" + counter.Name));
 
             // One flag is emitted per alarm of the whole operating system, not just this counter's
             // alarms, so every counter row has the same width. With 3 alarms and one connected,
             // the row holds OS_TRUE once and OS_FALSE twice.
             if (operatingSystem.Alarms.Any())
             {
-                cExpr2 = new CCodeExpressionCollection();
+                fieldGroup = new CCodeExpressionCollection();
                 foreach (var alarm in operatingSystem.Alarms)
                 {
                     if (counter.TriggeredAlarms.Contains(alarm))
                     {
-                        cExpr2.Add("OS_TRUE".ToCodeExpression(string.Format("Alarm '{0}' connected to this counter.",
+                        fieldGroup.Add("OS_TRUE".ToCodeExpression(string.Format("Alarm '{0}' connected to this counter.",
                             alarm.Name)));
                     }
                     else
                     {
-                        cExpr2.Add("OS_FALSE".ToCodeExpression(string.Format("Alarm '{0}' not connected to this counter.",
+                        fieldGroup.Add("OS_FALSE".ToCodeExpression(string.Format("Alarm '{0}' not connected to this counter.",
                             alarm.Name)));
                     }
                 }
-                cExpr1.Add(cExpr2);
+                counterItem.Add(fieldGroup);
             }
 
-            cExpr1.Add("OS_FALSE".ToCodeExpression("Is initialized?"));
+            counterItem.Add("OS_FALSE".ToCodeExpression("Is initialized?"));
 
-            ICCodeExpression cExpr;
+            ICCodeExpression scheduleTablePointer;
             // With connected tables the pointer is g_SchedTblExec plus the number of tables of the
             // counters before this one, e.g. g_SchedTblExec + 2; otherwise a zero pointer is
             // emitted and the following count is 0.
             if (counter.ConnectedScheduleTables.Any())
             {
-                cExpr = new CCodeBinaryOperatorExpression(GlobalScheduleTablesArray,
+                scheduleTablePointer = new CCodeBinaryOperatorExpression(GlobalScheduleTablesArray,
                     CCodeBinaryOperatorType.Add, operatingSystem.Counters.TakeWhile(item => item != counter).Sum(item => item.ConnectedScheduleTables.Count()).ToCodeExpression());
-                cExpr.Comment = "Pointer to connected schedule tables";
-                cExpr1.Add(cExpr);
+                scheduleTablePointer.Comment = "Pointer to connected schedule tables";
+                counterItem.Add(scheduleTablePointer);
             }
             else
             {
-                cExpr1.Add(
+                counterItem.Add(
                     0.ToCodeExpression("Counter is not connected to any schedule table"));
             }
-            cExpr1.Add(counter.ConnectedScheduleTables.Count().ToCodeExpression("Connected Schedule Tables"));
-            return cExpr1;
+            counterItem.Add(counter.ConnectedScheduleTables.Count().ToCodeExpression("Connected Schedule Tables"));
+            return counterItem;
         }
     }
 }

@@ -238,11 +238,10 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
 
             // The position of this table's first expiry point in g_ExpPnts, which holds the expiry
             // points table by table in schedule table order; the expiry points are counted below.
-            var exp0 = new CCodeBinaryOperatorExpression("g_ExpPnts".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, operatingSystem.ScheduleTables.TakeWhile(table => table != schedTbl).Sum(table => table.ExpiryPoints.Count()).ToCodeExpression())
+            exps.Add(new CCodeBinaryOperatorExpression("g_ExpPnts".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, operatingSystem.ScheduleTables.TakeWhile(table => table != schedTbl).Sum(table => table.ExpiryPoints.Count()).ToCodeExpression())
             {
                 Comment = "pointer to expiry point table"
-            };
-            exps.Add(exp0);
+            });
             exps.Add(counter.ItemId.ToCodeExpression(string.Format("ID of counter '{0}' which drives this schedule table ", counter.Name)));
             exps.Add(OsConstants.GetApplicationModeDefinitionName(operatingSystem.DefaultApplicationMode).ToCodeExpression("application mode"));
             exps.Add(schedTbl.Duration.ToCodeExpression(OsConstants.TickType, "duration of schedule table"));
@@ -333,11 +332,10 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
 
             // Links back to the constant block, which g_SchedTbl holds at the same position, as
             // both arrays are ordered by counter.
-            var exp0 = new CCodeBinaryOperatorExpression("g_SchedTbl".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, operatingSystem.Counters.SelectMany(counter => counter.ConnectedScheduleTables).ToList().IndexOf(schedTbl).ToCodeExpression())
+            exps.Add(new CCodeBinaryOperatorExpression("g_SchedTbl".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, operatingSystem.Counters.SelectMany(counter => counter.ConnectedScheduleTables).ToList().IndexOf(schedTbl).ToCodeExpression())
             {
                 Comment = "Pointer to constant schedule table"
-            };
-            exps.Add(exp0);
+            });
 
             // Strategies whose IsExplicitlySynchronizing has no value are ignored; with no
             // strategies left, All returns true and the table counts as not explicitly
@@ -430,19 +428,17 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
             // out-of-range IndexEvent is never used.
             if (expiryPoint.EventsToSet.Any())
             {
-                var exp3 = new CCodeBinaryOperatorExpression("g_eventTbl".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, expiryPoint.IndexEvent.ToCodeExpression())
+                exps.Add(new CCodeBinaryOperatorExpression("g_eventTbl".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, expiryPoint.IndexEvent.ToCodeExpression())
                 {
                     Comment = "Pointer to event table"
-                };
-                exps.Add(exp3);
+                });
 
                 // Uses IndexEvent, not a separate index, so the event and event/task lists must
                 // stay parallel.
-                var exp4 = new CCodeBinaryOperatorExpression("g_taskEventTbl".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, expiryPoint.IndexEvent.ToCodeExpression())
+                exps.Add(new CCodeBinaryOperatorExpression("g_taskEventTbl".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, expiryPoint.IndexEvent.ToCodeExpression())
                 {
                     Comment = "Pointer to event/task table"
-                };
-                exps.Add(exp4);
+                });
             }
             else
             {
@@ -455,11 +451,10 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
             // runtime from reading it.
             if (expiryPoint.TasksToActivate.Any())
             {
-                var exp2 = new CCodeBinaryOperatorExpression("g_taskTbl".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, expiryPoint.IndexTask.ToCodeExpression())
+                exps.Add(new CCodeBinaryOperatorExpression("g_taskTbl".ToCodeExpression(), CCodeBinaryOperatorType.Lookup, expiryPoint.IndexTask.ToCodeExpression())
                 {
                     Comment = "Pointer to task table"
-                };
-                exps.Add(exp2);
+                });
             }
             else
             {

@@ -150,12 +150,12 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
         /// <summary>
         /// The name of function for starting a schedule table at an absolute offset.
         /// </summary>
-        private const string StartScheduleTableSynchronousFunctionName = "StartScheduleTableAbs";
+        private const string StartScheduleTableAbsoluteFunctionName = "StartScheduleTableAbs";
 
         /// <summary>
-        /// The name of function for starting a syn schedule table.
+        /// The name of function for starting a synchronous schedule table.
         /// </summary>
-        private const string StartScheduleTableSychronousFunctionName = "StartScheduleTableSychron";
+        private const string StartScheduleTableSynchronousFunctionName = "StartScheduleTableSychron";
 
         /// <summary>
         /// The name of the Os kernel struct field accessing the booting state of the operating system.
@@ -576,7 +576,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
                         else
                         {
                             scheduleTableCall = new CCodeFunctionInvokeStatement(
-                                StartScheduleTableSynchronousFunctionName);
+                                StartScheduleTableAbsoluteFunctionName);
                             scheduleTableCall.Parameters.Add(scheduleTable.Name);
                             scheduleTableCall.Parameters.Add((float)autostart.AutoStartOffset);
                         }
@@ -585,7 +585,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
                     {
                         // A synchronous start passes only the table name, with no offset.
                         scheduleTableCall = new CCodeFunctionInvokeStatement(
-                            StartScheduleTableSychronousFunctionName);
+                            StartScheduleTableSynchronousFunctionName);
                         scheduleTableCall.Parameters.Add(scheduleTable.Name);
                     }
 

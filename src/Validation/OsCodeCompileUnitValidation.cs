@@ -25,7 +25,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.Validation
 		}
 
 		/// <summary>
-		/// Containses the more than one item.
+		/// Determines whether the collection contains more than one item.
 		/// </summary>
 		/// <typeparam name="T">The type parameter.</typeparam>
 		/// <param name="collection">The collection.</param>
