@@ -683,12 +683,12 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.OsCodeCompileUnits
 
             // A hardware counter entry whose id is not below NUMBER_OF_COUNTERS is skipped but
             // still counted, so the loop always runs NUMBER_OF_HW_COUNTERS times.
-            var exitConditon = triggerLoop.Statements.AddIfStatement(new CCodeBinaryOperatorExpression(
+            var ifCounterIdValid = triggerLoop.Statements.AddIfStatement(new CCodeBinaryOperatorExpression(
                 counterVariable, 
                 CCodeBinaryOperatorType.LowerThan, 
                 "NUMBER_OF_COUNTERS".ToCodeExpression()));
 
-            exitConditon.TrueStatements.Add(counterTrigger);
+            ifCounterIdValid.TrueStatements.Add(counterTrigger);
             // The increment sits outside the if block, so skipped entries still advance and the
             // loop cannot stall.
             triggerLoop.Statements.Add(CCodeDomExtensions.Increment(new CCodeVariableReferenceExpression(counterIterator)));
