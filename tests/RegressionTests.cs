@@ -1,4 +1,4 @@
-// The slips in the module view, validation, code generation and topology that gave wrong results.
+// Faults in the module view, validation, code generation and topology that once gave wrong results.
 using System;
 using System.Linq;
 using torneTec.Selvoro.Common.Libraries.BuilderTypes.Topology;
@@ -7,7 +7,7 @@ using static OsCodeGenerator.Tests.Host;
 
 namespace OsCodeGenerator.Tests
 {
-    public class SlipTests
+    public class RegressionTests
     {
         private static readonly string Waiter = "<OsEvent name='Ev' />" + Task("Waiter", 3, "<OsTaskEventRef>Ev</OsTaskEventRef>");
 
