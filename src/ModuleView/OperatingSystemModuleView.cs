@@ -552,7 +552,7 @@ namespace torneTec.Selvoro.Common.Plugins.OsCodeGenerator.ModuleView
             var task = operatingSystemConfiguration.OsTask.FirstOrDefault(tsk => string.Equals(tsk.GetName(), "IDLE_LOOP", StringComparison.InvariantCulture))
                        ?? operatingSystemConfiguration.OsTask.AddNew("IDLE_LOOP");
             task.OsTaskActivation = 1;
-            task.OsTaskPriority = -32768;
+            task.OsTaskPriority = short.MinValue;
             task.OsTaskSchedule = EnumOsTaskSchedule.FULL;
         }
 
